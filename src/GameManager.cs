@@ -196,8 +196,8 @@ public class GameManager : MonoBehaviour
         SceneManager.LoadScene(scene);
 
 
-        // Marks the first exit from the character room once; the flag is not read in the shown
-        // code.
+        // Marks the first exit from the character room once; the next scene's StoryManager plays
+        // dialogue 2 when it starts.
         if (action == "OutCharacter" && !isFirstGetOut && !isFirstGetOutEnd)
         {
             isFirstGetOut = true;

@@ -29,6 +29,13 @@ public class StoryManager : MonoBehaviour
         {
             end.SetActive(false);
         }
+
+        // The first way out of the character room plays its dialogue in the scene it leads to.
+        GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+        if (gameManager.isFirstGetOut && !gameManager.isFirstGetOutEnd)
+        {
+            FirstGetOut();
+        }
     }
 
     // Update is called once per frame

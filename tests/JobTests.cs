@@ -8,8 +8,9 @@ using Xunit;
 // class, they run one at a time.
 public class JobTests
 {
-    // From a new game through the opening and the closed-door dialogue to the Corridor, at -5.5.
-    static readonly string[] toCorridor = { "start", "space", "space", "space", "left 67", "space", "space", "space" };
+    // From a new game through the opening, the closed-door and the first way out's dialogue to the
+    // Corridor, at -5.5.
+    static readonly string[] toCorridor = { "start", "space", "space", "space", "left 67", "space", "space", "space", "space", "space" };
 
     static string Play(params string[] commands)
     {
@@ -62,8 +63,18 @@ public class JobTests
         Assert.Equal("scene Character | player -5.7 left Stop | prompt OutCharacter", Example.Command("space"));
         Assert.Equal("scene Character | player -4.7 right Move", Example.Command("right 10"));
         Assert.Equal("scene Character | player -5.7 left Move | prompt OutCharacter", Example.Command("left 10"));
-        Assert.Equal("scene Corridor | player -5.5 left Stop | prompt InCharacter", Example.Command("space"));
+        Assert.StartsWith("scene Corridor | player -5.5 left Stop | prompt InCharacter", Example.Command("space"));
         Assert.Equal("scene Friend | player -6.5 left Stop | prompt OutFriend", Play(toCorridor.Append("left 45").Append("space").ToArray()));
+    }
+
+    [Fact]
+    public void TheFirstWayOutPlaysItsDialogueOnce()
+    {
+        Assert.Equal("scene Corridor | player -5.5 left Stop | prompt InCharacter | dialogue \": \"", Play(toCorridor.Take(8).ToArray()));
+        Assert.EndsWith(Said(2), Example.Command("space"));
+        Assert.Equal("scene Corridor | player -5.5 left Stop | prompt InCharacter", Example.Command("space"));
+        Assert.Equal("scene Character | player -6.5 left Stop | prompt OutCharacter", Example.Command("space"));
+        Assert.Equal("scene Corridor | player -5.5 left Stop | prompt InCharacter", Example.Command("space"));
     }
 
     [Fact]
