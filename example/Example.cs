@@ -16,7 +16,6 @@ public static class Example
     // What each room holds, left to right: doors by their action, characters by their npcName.
     static readonly Dictionary<string, string> layout = new Dictionary<string, string>
     {
-        ["MainScene"] = "",
         ["Character"] = "door OutCharacter -6.5",
         ["Corridor"] = "door InFriend -10, door InCharacter -5.5, door InParents -1, door InNurse 3, door InDoctor 8",
         ["Friend"] = "door OutFriend -6.5, npc Friend -2, npc Book 3",
@@ -28,6 +27,7 @@ public static class Example
     static GameObject gameManagerPrefab, panel, pausePage, end;
     static readonly List<(string label, GameObject prompt)> prompts = new List<(string, GameObject)>();
     static StoryManager story;
+    static TextAsset[] dialogue;
 
     public static void Main()
     {
@@ -42,6 +42,8 @@ public static class Example
         Engine.Reset();
         Time.deltaTime = 0.1f;
         Engine.sceneBuilder = Build;
+        dialogue = Enumerable.Range(0, 15).Select(n => Path.Combine(AppContext.BaseDirectory, "Dialogue", n + ".txt"))
+            .Select(path => File.Exists(path) ? new TextAsset(File.ReadAllText(path)) : null).ToArray();
         GameObject playerPrefab = new GameObject("Player") { tag = "Player" };
         playerPrefab.AddComponent<BoxCollider2D>();
         playerPrefab.AddComponent<Player>().animator = playerPrefab.AddComponent<Animator>();
@@ -146,8 +148,7 @@ public static class Example
         story.panel = panel;
         story.nameText = panel.AddComponent<Text>();
         story.textLabel = panel.AddComponent<Text>();
-        story.textFile = Enumerable.Range(0, 15).Select(n => Path.Combine(AppContext.BaseDirectory, "Dialogue", n + ".txt"))
-            .Select(path => File.Exists(path) ? new TextAsset(File.ReadAllText(path)) : null).ToArray();
+        story.textFile = dialogue;
     }
 
     static GameObject Add(string name, float x)
