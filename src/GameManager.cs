@@ -47,7 +47,7 @@ public class GameManager : MonoBehaviour
         // the current scene.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if(!isPause)
+            if(pausePage == null || !pausePage.activeSelf)
                 ButtonPause();
             else
                 ButtonContinue();
@@ -246,7 +246,8 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
-        isPause = false;
+        // Dialogue and the end screen keep the game paused under the pause page.
+        isPause = isEnd || GameObject.Find("Panel") != null;
         pausePage.SetActive(false);
     }
 

@@ -57,8 +57,8 @@ public class StoryManager : MonoBehaviour
         textList.Clear();
         this.index = 0;
 
-        // Every file is split on '\n'; a trailing newline adds an empty final line and shifts the
-        // name/text pairing.
+        // Every file is split on '\n'; a trailing newline adds an empty final line, which ShowText
+        // skips as a name without text.
         foreach ( string line in textFile[index].text.Split('\n'))
         {
             textList.Add(line);
@@ -74,9 +74,9 @@ public class StoryManager : MonoBehaviour
         }
 
         // 如果到文箱尾，按下空格键关闭对话
-        if (Input.GetKeyDown(KeyCode.Space) && index == textList.Count)
+        if (Input.GetKeyDown(KeyCode.Space) && index >= textList.Count - 1)
         {
-            GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().isPause = false;
+            GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().isPause = GameObject.FindGameObjectWithTag("PausePage") != null;
             panel.SetActive(false);
             index = 0;
 
