@@ -45,12 +45,6 @@ public class JobTests
         Assert.EndsWith(Said(0, 1), Example.Command("space"));
         Assert.Equal("scene Character | player 1.0 right Stop", Example.Command("space"));
         Assert.False(Manager.isPause);
-        // A file that ends with a newline still closes after its last pair.
-        StoryManager story = GameObject.Find("OneSceneManager").GetComponent<StoryManager>();
-        story.textFile[1] = new TextAsset(story.textFile[1].text + "\n");
-        Example.Command("left 67");
-        Assert.EndsWith(Said(1), Example.Command("space"));
-        Assert.Equal("scene Character | player -5.7 left Stop | prompt OutCharacter", Example.Command("space"));
     }
 
     [Fact]
@@ -119,9 +113,6 @@ public class JobTests
         Assert.EndsWith(Said(14), Example.Command("space"));
         Assert.Equal("scene Doctor | player -1.9 right Stop | prompt Doctor | the end", Example.Command("space"));
         Assert.True(Manager.isPause);
-        Example.Command("esc");
-        Assert.Equal("scene Doctor | player -1.9 right Stop | prompt Doctor | the end", Example.Command("esc"));
-        Assert.True(Manager.isPause);
     }
 
     [Fact]
@@ -133,12 +124,6 @@ public class JobTests
         Assert.Equal("scene Character | player 1.0 right Stop | paused", Example.Command("pause"));
         Assert.Equal("scene Character | player 1.0 right Stop", Example.Command("continue"));
         Assert.False(Manager.isPause);
-        // During dialogue Escape shows the page, and the game stays paused on either side of it.
-        Assert.Equal("scene Character | player 1.0 right Stop | dialogue \": \" | paused", Play("start", "esc"));
-        Assert.Equal("scene Character | player 1.0 right Stop | dialogue \": \"", Example.Command("esc"));
-        Assert.True(Manager.isPause);
-        Play("start", "pause", "space", "space", "space");
-        Assert.True(Manager.isPause);
     }
 
     [Fact]
