@@ -1,5 +1,5 @@
-// Plays the engine's part for this game, as ../shared/JOBS.md lays it out: builds the scenes and the
-// prefabs, reads one command a line, runs the frames and prints what the screen would show.
+// Plays the engine's part for this game: builds the scenes and the prefabs, reads one command a
+// line, runs the frames and prints what the screen would show.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
