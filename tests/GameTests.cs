@@ -6,7 +6,7 @@ using Xunit;
 
 // Each test plays the game through the example's command method, from a fresh world; being in one
 // class, they run one at a time.
-public class JobTests
+public class GameTests
 {
     // From a new game through the opening, the closed-door and the first way out's dialogue to the
     // Corridor, at -5.5.
